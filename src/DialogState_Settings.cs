@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Titan;
 using Titan.Ui;
 using Titan.Level;
-using Titan.Match.Colors;
 using Titan.Match.PadColorScheme;
 using Titan.Localization;
 using Titan.GameStates;
@@ -277,8 +276,8 @@ namespace Titan.DialogStates
                         break;
                     }
 
-                    // Has no effect as written.
                     case DialogAction_Settings.IOS_RestorePurchases: {
+                        IabManager.Instance.RestorePurchases();
                         break;
                     }
 

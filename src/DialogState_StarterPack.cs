@@ -12,7 +12,6 @@ using Titan.Level;
 using Titan.GameStates;
 using Titan.Managers;
 using Titan.Localization;
-using Titan.Game.Shields;
 
 namespace Titan.DialogStates
 {

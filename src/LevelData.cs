@@ -1,0 +1,10 @@
+using System;
+
+namespace Titan.Level
+{
+    [Serializable]
+    public class LevelData
+    {
+        public bool levelCompleted = false;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Titan.Localization
+{
+    public enum LocalizationFontType
+    {
+        Font_1
+    }
+}

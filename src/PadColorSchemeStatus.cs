@@ -1,0 +1,9 @@
+namespace Titan.Match.PadColorScheme
+{
+    public enum PadColorSchemeStatus
+    {
+          Owned
+        , ReadyToBuyUsingRealMoney
+        , Locked
+    }
+}

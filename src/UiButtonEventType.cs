@@ -1,0 +1,7 @@
+namespace Titan.Ui
+{
+    public enum UiButtonEventType
+    {
+        OnPointerClick
+    }
+}
