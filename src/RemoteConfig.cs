@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 using Services;
 
@@ -28,7 +29,7 @@ namespace Titan.Managers
         {
             values = new Values();
             foreach (KeyValuePair<string, string> served in RemoteConfigServer.Fetch()) {
-                var field = typeof(Values).GetField(served.Key);
+                FieldInfo field = typeof(Values).GetField(served.Key);
                 field?.SetValue(values, Convert.ChangeType(served.Value, field.FieldType));
             }
         }
