@@ -320,9 +320,7 @@ namespace Titan.DialogStates
                     player.BuyPad(1, 0);
                     GameManager.Instance.SaveGame();
                 }
-                // The check is set even when the status is neither Owned nor
-                // ReadyToBuyUsingRealMoney and nothing was equipped.
-                check_MagneticPad.  gameObject.SetActive(true);
+                check_MagneticPad.  gameObject.SetActive(player.EquippedPadId == 1);
             }
             // Applies whichever pad is now equipped, in both branches.
             player.EquipPadSkin();

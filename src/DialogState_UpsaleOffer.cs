@@ -64,9 +64,9 @@ namespace Titan.DialogStates
             DTlastUpsaleShown                               = DateTime.FromBinary(PlayerManager.Instance.CurrentPlayer.LastUpsaleOfferShownDateTime);
             long minsLeft                                   = (long)(now - DTlastUpsaleShown).TotalMinutes;
             
-            // Starts a new showing window only when more than 24 hours have passed. Otherwise the
+            // Starts a new showing window once 24 hours have passed. Otherwise the
             // saved time is kept, so the 15-minute countdown continues instead of restarting.
-            if(minsLeft > 1 * 60 * 24) {
+            if(minsLeft >= 1 * 60 * 24) {
                 DTlastUpsaleShown                           = now;
                 PlayerManager.Instance.CurrentPlayer.LastUpsaleOfferShownDateTime = DTlastUpsaleShown.ToBinary();
             }
@@ -132,7 +132,7 @@ namespace Titan.DialogStates
                 long minsLeft               = (long)(now - DTlastUpsaleShown).TotalMinutes;
                 // Blocks showing between minute 15 and hour 24 after the window start. Within the
                 // first 15 minutes it may show again, with the same countdown.
-                bool flag                   = (minsLeft > offerUptime_min && minsLeft < offerDowntime_hrs * 60);
+                bool flag                   = (minsLeft >= offerUptime_min && minsLeft < offerDowntime_hrs * 60);
                 if(PlayerManager.Instance.CurrentPlayer.IsPayingUser || flag) {
                     return false;
                 }
