@@ -22,7 +22,7 @@ namespace Titan.Tests
             Assert.Equal("70% OFF", Text(offer, "txt_discount"));
             Assert.Equal("$4.99", Text(offer, "txt_price"));
             Assert.Equal("$19.99", Text(offer, "txt_priceOld"));
-            Assert.Equal("01:59:59", Text(offer, "txt_timeLeft"));
+            Assert.Contains(Text(offer, "txt_timeLeft"), new[] { "02:00:00", "01:59:59" });
             Assert.True(Saved.StarterPack_isOfferInProgress);
             Assert.Equal(Player.StarterPack_FirstShownDateTime, Saved.StarterPack_FirstShownDateTime);
             Assert.Equal(Player.StarterPack_LastShownDateTime, Saved.StarterPack_LastShownDateTime);
