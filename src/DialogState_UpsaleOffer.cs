@@ -62,11 +62,11 @@ namespace Titan.DialogStates
             
             DateTime now                                    = DateTime.Now;
             DTlastUpsaleShown                               = DateTime.FromBinary(PlayerManager.Instance.CurrentPlayer.LastUpsaleOfferShownDateTime);
-            long minsLeft                                   = (long)(now - DTlastUpsaleShown).TotalMinutes;
+            long minsSinceShown                             = (long)(now - DTlastUpsaleShown).TotalMinutes;
             
             // Starts a new showing window once 24 hours have passed. Otherwise the
             // saved time is kept, so the 15-minute countdown continues instead of restarting.
-            if(minsLeft >= 1 * 60 * 24) {
+            if(minsSinceShown >= offerDowntime_hrs * 60) {
                 DTlastUpsaleShown                           = now;
                 PlayerManager.Instance.CurrentPlayer.LastUpsaleOfferShownDateTime = DTlastUpsaleShown.ToBinary();
             }
@@ -129,11 +129,11 @@ namespace Titan.DialogStates
             // A zero saved value means never shown, so it is always allowed.
             if(PlayerManager.Instance.CurrentPlayer.LastUpsaleOfferShownDateTime != 0) {
                 DateTime DTlastUpsaleShown  = DateTime.FromBinary(PlayerManager.Instance.CurrentPlayer.LastUpsaleOfferShownDateTime);
-                long minsLeft               = (long)(now - DTlastUpsaleShown).TotalMinutes;
+                long minsSinceShown         = (long)(now - DTlastUpsaleShown).TotalMinutes;
                 // Blocks showing between minute 15 and hour 24 after the window start. Within the
                 // first 15 minutes it may show again, with the same countdown.
-                bool flag                   = (minsLeft >= offerUptime_min && minsLeft < offerDowntime_hrs * 60);
-                if(PlayerManager.Instance.CurrentPlayer.IsPayingUser || flag) {
+                bool isHeldBack             = (minsSinceShown >= offerUptime_min && minsSinceShown < offerDowntime_hrs * 60);
+                if(PlayerManager.Instance.CurrentPlayer.IsPayingUser || isHeldBack) {
                     return false;
                 }
             }
