@@ -169,11 +169,9 @@ namespace Titan.DialogStates
             // Scroll back to the top each time the dialog opens.
             scrollRect.verticalNormalizedPosition = 1;
 
-            bool isGameCenterAuthenticated = false;
-            
             // Auth state is read on every entry, not in Awake, because sign-in can finish while
             // the dialog is closed.
-            isGameCenterAuthenticated = GooglePlayManager.Instance.IsUserAuthenticated();
+            bool isGameCenterAuthenticated = GooglePlayManager.Instance.IsUserAuthenticated();
 
             if (isGameCenterAuthenticated) {
                 googleConnect.LocalizationKey = GOOGLE_CONNECTED;

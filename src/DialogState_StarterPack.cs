@@ -82,7 +82,7 @@ namespace Titan.DialogStates
 
             // Screens taller than 1.8:1 (e.g. 2160x1080 is 2.0) get a 2220 reference height so the
             // layout fits.
-            float aspectRatio = ((float)Screen.height / (float)Screen.width);
+            float aspectRatio = (float)Screen.height / Screen.width;
             if (aspectRatio > 1.8f)
             {
                 Vector2 reference = canvasScaler.referenceResolution;
