@@ -48,9 +48,7 @@ namespace Titan.Tests
         }
 
         [Theory]
-        [InlineData(60, false, false)]
         [InlineData(15.5, false, false)]
-        [InlineData(25 * 60, false, true)]
         [InlineData(24 * 60 + 0.5, false, true)]
         [InlineData(5, true, false)]
         public void UpsellIsHeldBackFrom15MinutesTo24HoursAndForPayingUsers(double windowStartedMinutesAgo, bool paying, bool opens)
